@@ -1,0 +1,18 @@
+using Xunit;
+
+namespace BelteLin.Configuration.Dapr.Tests
+{
+    public class DaprConfigurationExtensionsTests
+    {
+        [Fact]
+        public void AddsTheSecretAtColonPaths()
+        {
+            using var sidecar = DaprSidecar.Start(new() { ["store"] = new() { ["app"] = new() { ["Orders__Url"] = "a", ["Logging.Level"] = "b" } } });
+            var configuration = new ConfigurationBuilder()
+                .AddInMemoryCollection([new("Dapr:SecretStore:Name", "store"), new("Dapr:SecretStore:SecretName", "app")])
+                .AddJyDaprSecretStore().Build();
+            Assert.Equal("a", configuration["Orders:Url"]);
+            Assert.Equal("b", configuration["Logging:Level"]);
+        }
+    }
+}
