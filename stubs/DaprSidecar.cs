@@ -1,5 +1,4 @@
 // Stand-in for the Dapr sidecar.
-using System.Net;
 using Dapr.Client.Autogen.Grpc.v1;
 using Google.Protobuf;
 
@@ -12,9 +11,9 @@ public static class DaprSidecar
         {
             var body = new MemoryStream();
             await context.Request.Body.CopyToAsync(body);
-            var request = GetSecretRequest.Parser.ParseFrom(body.ToArray().AsSpan(5));
+            var request = GetSecretRequest.Parser.ParseFrom(body.ToArray()[5..]);
             var message = new GetSecretResponse { Data = { stores[request.StoreName][request.Key] } }.ToByteArray();
-            byte[] frame = [0, .. BitConverter.GetBytes(IPAddress.HostToNetworkOrder(message.Length)), .. message];
+            byte[] frame = [0, .. BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder(message.Length)), .. message];
             context.Response.ContentType = "application/grpc";
             context.Response.AppendTrailer("grpc-status", "0");
             await context.Response.Body.WriteAsync(frame);

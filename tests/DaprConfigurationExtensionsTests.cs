@@ -7,10 +7,10 @@ namespace BelteLin.Configuration.Dapr.Tests
         [Fact]
         public void AddsTheSecretAtColonPaths()
         {
-            using var sidecar = DaprSidecar.Start(new() { ["store"] = new() { ["app"] = new() { ["Orders__Url"] = "a", ["Logging.Level"] = "b" } } });
+            using var sidecar = DaprSidecar.Start(new() { ["store"] = new() { ["app"] = new() { ["Orders__Url"] = "a" }, ["log"] = new() { ["Logging.Level"] = "b" } } });
             var configuration = new ConfigurationBuilder()
                 .AddInMemoryCollection([new("Dapr:SecretStore:Name", "store"), new("Dapr:SecretStore:SecretName", "app")])
-                .AddJyDaprSecretStore().Build();
+                .AddJyDaprSecretStore([new("log", true, "")]).Build();
             Assert.Equal("a", configuration["Orders:Url"]);
             Assert.Equal("b", configuration["Logging:Level"]);
         }

@@ -39,7 +39,7 @@ namespace BelteLin.Configuration.Dapr
 
             if (secretDescriptors != null && secretDescriptors.Count() > 0)
             {
-                configuration.SecretDescriptors.Intersect(secretDescriptors);
+                configuration.SecretDescriptors.AddRange(secretDescriptors);
             }
         
             configurationBuilder.Add(configuration);
