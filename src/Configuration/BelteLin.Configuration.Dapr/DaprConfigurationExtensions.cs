@@ -10,9 +10,9 @@ namespace BelteLin.Configuration.Dapr
     public static class DaprConfigurationExtensions
     {
         /// <summary>Adds a Dapr Secret Store configuration source to <paramref name="configurationBuilder" />.</summary>
-        /// <param name="configurationBuilder">The <see cref="T:Microsoft.Extensions.Configuration.IConfigurationBuilder" />.</param>
+        /// <param name="configurationBuilder">The <see cref="IConfigurationBuilder" />.</param>
         /// <param name="secretDescriptors">The list of secrets to retrieve.</param>
-        /// <returns>The <see cref="T:Microsoft.Extensions.Configuration.IConfigurationBuilder" />.</returns>
+        /// <returns>The <see cref="IConfigurationBuilder" />.</returns>
         public static IConfigurationBuilder AddJyDaprSecretStore(
             this IConfigurationBuilder configurationBuilder,
             IEnumerable<DaprSecretDescriptor>? secretDescriptors = null)
